@@ -1,0 +1,120 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Queues friend-request and friend-online pop-ups and shows them one at a time.
+/// </summary>
+public class MessageNotifications : MonoBehaviour {
+
+	[SerializeField]
+	private Notification _friendOnlineNotification;
+	[SerializeField]
+	private Notification _friendRequestNotification;
+
+	private List<MessageObj> _notificationQueue = new List<MessageObj>();
+
+	private MessageObj _activeMessage;
+
+	private void Start()
+	{
+		_friendOnlineNotification.OnClosed += NotificationClosed;
+		_friendRequestNotification.OnClosed += NotificationClosed;
+		MultiplayerManager.Messages.OnMessageAdded += MessageReceived;
+		MultiplayerManager.Profiles.OnBuddyOnlineStatusUpdate += BuddyOnlineStatusUpdate;
+	}
+
+	private void OnDestroy()
+	{
+		_friendOnlineNotification.OnClosed -= NotificationClosed;
+		_friendRequestNotification.OnClosed -= NotificationClosed;
+		MultiplayerManager.Messages.OnMessageAdded -= MessageReceived;
+		MultiplayerManager.Profiles.OnBuddyOnlineStatusUpdate -= BuddyOnlineStatusUpdate;
+
+	}
+	
+	private void NotificationClosed()
+	{
+		_activeMessage = null;
+		HandleQueue();
+	}
+	
+	private void BuddyOnlineStatusUpdate(ProfileData buddy)
+	{
+		// Events in the first moments of a session are dropped, so the backlog at login doesn't
+		// flood the screen.
+		if(MultiplayerManager.LoginHandler.SessionDuration < 5)
+		{
+			return;
+		}
+
+		if (buddy.isOnline == true)
+		{
+			MessageObj messageObj 		= new MessageObj();
+			messageObj.sender 			= new ProfileData(buddy);
+			
+			messageObj.type 	= "friendOnline";
+
+			// One queued online pop-up per display name; a message with the same sender name stops
+			// a second one being queued.
+			if(!CheckCueContainsMessage(messageObj))
+			{
+				_notificationQueue.Add(messageObj);
+			}
+			
+			// Called even when nothing was queued, which is harmless while a pop-up is already
+			// showing.
+			HandleQueue();
+		}
+	}
+
+	private bool CheckCueContainsMessage(MessageObj _messageObj)
+	{
+		foreach(MessageObj currMessagObj in _notificationQueue)
+		{
+			Debug.Log("MessageNotifications; CheckCueContainsMessage; currMessagObj.sender.displayName = " + currMessagObj.sender.displayName + ", _messageObj.sender.displayName = " + _messageObj.sender.displayName);
+			if(currMessagObj.sender.displayName == _messageObj.sender.displayName)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private void MessageReceived(MessageObj messageObj)
+	{
+		if(MultiplayerManager.LoginHandler.SessionDuration < 5)
+		{
+			return;
+		}
+		_notificationQueue.Add(messageObj);
+		HandleQueue();
+	}
+
+	private void HandleQueue()
+	{
+		// A new pop-up is shown only after the active one has closed and cleared _activeMessage.
+		if(_activeMessage == null && _notificationQueue.Count > 0)
+		{
+			_activeMessage = _notificationQueue[0];
+
+			_notificationQueue.RemoveAt(0);
+			
+			// Any other message type is taken off the queue but never shown, and since nothing
+			// closes it, _activeMessage stays set and no later pop-up is shown.
+			switch (_activeMessage.type)
+			{
+				case "friendRequest":
+					_friendRequestNotification.Show(_activeMessage);
+					break;
+				case "friendOnline":
+					_friendOnlineNotification.Show(_activeMessage);
+					break;
+			}
+		}
+	}
+
+	private void Update()
+	{
+
+	}
+}
