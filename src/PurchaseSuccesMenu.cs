@@ -39,7 +39,7 @@ public class PurchaseSuccesMenu : MenuBase {
 
 		switch (item.itemType)
 		{
-			case ItemTypes.BOARD_SETUP_SLOT:
+			case ItemType.BOARD_SETUP_SLOTS:
 			{
 				//we missed an index here so we need to get the correct one
 				List<BoardSetupSlotItem> items = Singleton<ItemHandler>.Instance.SlotItems;
@@ -58,17 +58,17 @@ public class PurchaseSuccesMenu : MenuBase {
 				icon = Singleton<ItemLibrary>.Instance.GetSprite(index.ToString(), item.itemType);
 				break;
 			}
-			case ItemTypes.AVATAR:
+			case ItemType.AVATAR:
 				icon = Singleton<ItemLibrary>.Instance.GetSprite(item.itemId.ToString(), item.itemType);
 				break;
-			case ItemTypes.UNIT_STYLE:
+			case ItemType.UNITS:
 				// Unit styles and battlefields use a "small_" name plus the item id.
 				icon = Singleton<ItemLibrary>.Instance.GetSprite("small_" + item.itemId.ToString(), item.itemType);
 				break;
-			case ItemTypes.BATTLEFIELD:
+			case ItemType.BACKGROUNDS:
 				icon = Singleton<ItemLibrary>.Instance.GetSprite("small_" + item.itemId.ToString(), item.itemType);
 				break;
-			case ItemTypes.BATTLECOINS:
+			case ItemType.BATTLE_COINS:
 			{
 				//we missed an index here so we need to get the correct one
 				List<BattleCoinsItem> items = Singleton<ItemHandler>.Instance.BattleCoinsItems;
@@ -85,7 +85,7 @@ public class PurchaseSuccesMenu : MenuBase {
 				icon = Singleton<ItemLibrary>.Instance.GetSprite(index.ToString(), item.itemType);
 				break;
 			}
-			case ItemTypes.REMOVE_ADS:
+			case ItemType.REMOVE_ADS:
 			{
 				//we missed an index here so we need to get the correct one
 				List<RemoveAdsItem> items = Singleton<ItemHandler>.Instance.RemoveAdsItems;
@@ -123,34 +123,34 @@ public class PurchaseSuccesMenu : MenuBase {
 
 		switch (item.itemType)
 		{
-			case ItemTypes.BOARD_SETUP_SLOT:
+			case ItemType.BOARD_SETUP_SLOTS:
 				// The shared text fills [amount] and [itemType]; avatars, styles and battlefields
 				// use the word for "this" in place of a number.
 				itemDescribtion = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
 				itemDescribtion = itemDescribtion.Replace("[amount]", item.amount.ToString());
 				itemDescribtion = itemDescribtion.Replace("[itemType]", LanguageManager.Instance.GetText("NEW_SETUP_SLOTS"));
 				break;
-			case ItemTypes.AVATAR:
+			case ItemType.AVATAR:
 				itemDescribtion = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
 				itemDescribtion = itemDescribtion.Replace("[amount]", LanguageManager.Instance.GetText("THIS"));
 				itemDescribtion = itemDescribtion.Replace("[itemType]", LanguageManager.Instance.GetText("AVATAR"));
 				break;
-			case ItemTypes.BATTLECOINS:
+			case ItemType.BATTLE_COINS:
 				itemDescribtion = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
 				itemDescribtion = itemDescribtion.Replace("[amount]", item.amount.ToString());
 				itemDescribtion = itemDescribtion.Replace("[itemType]", LanguageManager.Instance.GetText("BATTLECOINS"));
 				break;
-			case ItemTypes.REMOVE_ADS:
+			case ItemType.REMOVE_ADS:
 				itemDescribtion = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_ADDS_TEXT");
 				// The ad removal text has one [timeAmount] slot.
 				itemDescribtion = itemDescribtion.Replace("[timeAmount]", item.amount.ToString());
 				break;
-			case ItemTypes.UNIT_STYLE:
+			case ItemType.UNITS:
 				itemDescribtion = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
 				itemDescribtion = itemDescribtion.Replace("[amount]", LanguageManager.Instance.GetText("THIS"));
 				itemDescribtion = itemDescribtion.Replace("[itemType]", LanguageManager.Instance.GetText("UNIT_STYLE_LC"));
 				break;
-			case ItemTypes.BATTLEFIELD:
+			case ItemType.BACKGROUNDS:
 				itemDescribtion = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
 				itemDescribtion = itemDescribtion.Replace("[amount]", LanguageManager.Instance.GetText("THIS"));
 				itemDescribtion = itemDescribtion.Replace("[itemType]", LanguageManager.Instance.GetText("BATTLEFIELD"));

@@ -1,0 +1,6 @@
+public class AvatarItem : Item
+{
+	public AvatarItem(JSONObject jsonObject) : base(jsonObject)
+	{
+	}
+}

@@ -1,0 +1,6 @@
+public class BackgroundItem : Item
+{
+	public BackgroundItem(JSONObject jsonObject) : base(jsonObject)
+	{
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class BattleHandler : Singleton<BattleHandler>
+{
+	public ChallangeTypes ChallangeType;
+
+	public string OpponentName
+	{
+		get
+		{
+			ProfileData opponent = MultiplayerManager.Smartfox.GetOponnentProfileData();
+			return opponent == null ? string.Empty : opponent.displayName;
+		}
+	}
+}

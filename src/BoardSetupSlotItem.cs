@@ -1,0 +1,6 @@
+public class BoardSetupSlotItem : Item
+{
+	public BoardSetupSlotItem(JSONObject jsonObject) : base(jsonObject)
+	{
+	}
+}

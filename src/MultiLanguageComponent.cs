@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MultiLanguageComponent : MonoBehaviour
+{
+	public void ShowText(string text)
+	{
+		GetComponent<Text>().text = text;
+	}
+}

@@ -1,0 +1,5 @@
+public enum PlatformTypes
+{
+	IOS,
+	GOOGLE_PLAY
+}

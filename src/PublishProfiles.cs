@@ -1,0 +1,6 @@
+public enum PublishProfiles
+{
+	DEV,
+	ACCEPT,
+	LIVE
+}

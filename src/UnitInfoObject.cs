@@ -1,0 +1,4 @@
+public class UnitInfoObject
+{
+	public int rank;
+}
