@@ -17,11 +17,13 @@ public class Request : MonoBehaviour
 
 	/// <summary>
 	/// The base URL is chosen by the publish profile, and any unknown profile falls back to the dev
-	/// endpoint.
+	/// endpoint. The GAME_API_URL setting, when set, points it at another service instead.
 	/// </summary>
 	public static string ApiUrl
 	{
 		get {
+            string apiUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
+            if (!String.IsNullOrEmpty(apiUrl)) return apiUrl;
             switch(GameModel.Instance.PublishProfile)
             {
                 case PublishProfiles.DEV:

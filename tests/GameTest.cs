@@ -6,23 +6,27 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts the game as the host does: a camera and the MultiplayerManager object, run for a few
-/// frames; clears the engine after each test.
+/// Starts the game as the host does: the web-service stand-in, a camera and the MultiplayerManager
+/// object, run until the catalogue is in; clears the engine and stops the server after each test.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+	protected GameServer Server = GameServer.Start();
+
 	protected GameTest()
 	{
 		EngineHost.Clear();
 		ApiManager.PurchaseAPI = new PurchaseAPI();
+		Environment.SetEnvironmentVariable("GAME_API_URL", Server.ApiUrl);
 		new GameObject("Main Camera").AddComponent<Camera>();
 		new GameObject("MultiplayerManager").AddComponent<MultiplayerManager>();
 		EngineHost.Run(0.2f);
 	}
 
-	public virtual void Dispose()
+	public void Dispose()
 	{
 		EngineHost.Clear();
+		Server.Stop();
 	}
 
 	protected static T Add<T>(string name, GameObject parent = null) where T : Component
