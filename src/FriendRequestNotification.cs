@@ -15,7 +15,7 @@ public class FriendRequestNotification : Notification
 	public override void Show(MessageObj messageObj)
 	{
 		base.Show(messageObj);
-		// Sets the star league after the base header, using the sender's rating.
-		_stars.league = messageObj.sender.rating;
+		// Sets the star league after the base header, from the sender's rating.
+		_stars.league = Singleton<Leagues>.Instance.GetLeagueId(messageObj.sender.rating);
 	}
 }

@@ -254,11 +254,10 @@ public class ItemHandler : Singleton<ItemHandler>
 				_unitItems.Add(new UnitItem(item));
 				break;
 			case ItemType.BACKGROUNDS:
-				// A background is listed only when its id is in this set. Every other background
-				// id is skipped.
+				// The backgrounds in this set are not listed. Every other background is.
 				int[] invisibleBackgrounds = new []{62, 72, 75, 63};
 				int backgroundId = (int)item["UserItemId"].n;
-				if(invisibleBackgrounds.Contains(backgroundId))
+				if(!invisibleBackgrounds.Contains(backgroundId))
 				{
 					AddCategoryItem(itemTypeId);
 					_backgroundItems.Add(new BackgroundItem(item));

@@ -18,10 +18,9 @@ public class LoginData
 	}
 
 	/// <summary>
-	/// This hides the inherited ToString rather than overriding it, so calling it through an object
-	/// reference does not use it.
+	/// Describes the login without its password.
 	/// </summary>
-	public string ToString()
+	public override string ToString()
 	{
 		return "LoginData; email= " + email + ", password= ***, authTypeId= " + authTypeId;
 	}

@@ -40,10 +40,16 @@ public class NotificationMenu : MenuBase
 	}
 	
 	/// <summary>
-	/// Has no body, so SetContent shows nothing.
+	/// Opens the dialog with one red button.
 	/// </summary>
 	public void Show(string title, string message, string buttonText, Action buttonAction = null)
 	{
+		DefaultMenuSettings settings = new DefaultMenuSettings();
+		settings.titleText = title;
+		settings.messageText = message;
+		settings.buttonRedText = buttonText;
+		settings.buttonRedAction = buttonAction;
+		ShowWithSettings(settings);
 	}
 
 	public void ShowWithSettings(DefaultMenuSettings settings)

@@ -174,12 +174,12 @@ public class StrategoUtil
     //----------------------------
     public static string GetAnalyticsTimeString ( int timeSpan )
     {
-        // Each test is strictly greater on a floored value. 7200 s gives between1HourAnd2Hour, 120
-        // s gives between1MinAnd5Min, and 119 s gives within1min.
+        // Each test is at least on a floored value. 7200 s gives between2HourAnd5Hour, 5400 s
+        // gives between1HourAnd2Hour, 90 s gives between1MinAnd5Min, and 59 s gives within1min.
         int hours = Mathf.FloorToInt(timeSpan / 3600f);
-        if ( hours > 5) { return "moreThan5hour"; }
-        if ( hours > 2) { return "between2HourAnd5Hour"; }
-        if ( hours > 1) { return "between1HourAnd2Hour"; }
+        if ( hours >= 5) { return "moreThan5hour"; }
+        if ( hours >= 2) { return "between2HourAnd5Hour"; }
+        if ( hours >= 1) { return "between1HourAnd2Hour"; }
 
         
         
@@ -187,11 +187,11 @@ public class StrategoUtil
                 
         int minutes = Mathf.FloorToInt( timeSpan / 60f );
 		        
-        if ( minutes > 30) { return "between30MinAnd1Hour"; }
-        if ( minutes > 20) { return "between20MinAnd30Min"; }
-        if ( minutes > 10) { return "between10MinAnd20Min"; }
-        if ( minutes > 5) { return "between5MinAnd10Min"; }
-        if ( minutes > 1) { return "between1MinAnd5Min"; }
+        if ( minutes >= 30) { return "between30MinAnd1Hour"; }
+        if ( minutes >= 20) { return "between20MinAnd30Min"; }
+        if ( minutes >= 10) { return "between10MinAnd20Min"; }
+        if ( minutes >= 5) { return "between5MinAnd10Min"; }
+        if ( minutes >= 1) { return "between1MinAnd5Min"; }
         
         return "within1min";
 
@@ -239,7 +239,7 @@ public class StrategoUtil
     /// </summary>
     public static string GetRandomLevelName(string levelType) {
         string levelName = levelType;
-        int i = UnityEngine.Random.Range(0, 2);
+        int i = UnityEngine.Random.Range(0, 3);
         if (i == 0) {
             levelName = "DESERT" + levelName;
         }

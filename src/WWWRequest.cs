@@ -28,12 +28,12 @@ public class WWWRequest : MonoBehaviour {
 
 	IEnumerator Start() {
 
-		// Offline: OnComplete fires with status unset, but the yield does not stop the coroutine,
-		// so the request is still attempted.
+		// Offline: OnComplete fires once with status ERROR and no request is made.
 		if (Application.internetReachability == NetworkReachability.NotReachable) {
 			Debug.Log("Network Error");
+			status = Status.ERROR;
 			if (OnComplete != null) OnComplete(this);
-			yield return true;
+			yield break;
 		}
 
 		string json = data.ToString();
