@@ -88,6 +88,7 @@ public class MenuBase : MonoBehaviour {
 	// Update is called once per frame
 	private void Update ()
 	{
+		CheckIfKeyboardMoved();
 	}
 	
 	public bool KeepOpen {

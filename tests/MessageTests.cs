@@ -147,4 +147,68 @@ public class MessageTests : GameTest
 		EngineHost.Focus(true);
 		Assert.False(dialog.gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void UnreadBadgeIsHiddenAtZeroCountsUpToNinePlusAndPulsesEarlyInASession()
+	{
+		Login("anna");
+		MessageButtonIndicator badge = Add<MessageButtonIndicator>("MessagesButton");
+		Image dot = Add<Image>("dot", badge.gameObject);
+		Text count = Label("count", badge.gameObject);
+		Set(badge, "_redDot", dot);
+		Set(badge, "_messageCount", count);
+		EngineHost.Step();
+		Assert.False(dot.gameObject.activeSelf);
+		Assert.False(count.gameObject.activeSelf);
+
+		Smartfox.ReceiveFriendRequest(Met("Eve"));
+		Assert.True(dot.gameObject.activeSelf);
+		Assert.Equal("1", count.text);
+		Assert.Equal(12, badge.GetComponents<iTween>().Length);
+
+		for (int i = 0; i < 9; i++)
+		{
+			Smartfox.ReceiveFriendRequest(Met("Bram"));
+		}
+		Assert.Equal("9+", count.text);
+
+		EngineHost.Run(6f);
+		MessageButtonIndicator late = Add<MessageButtonIndicator>("LateButton");
+		Set(late, "_redDot", Add<Image>("dot", late.gameObject));
+		Set(late, "_messageCount", Label("count", late.gameObject));
+		EngineHost.Step();
+		Assert.Empty(late.GetComponents<iTween>());
+	}
+
+	[Fact]
+	public void PopUpsShowOneAtATimeWithoutDoublesPerNameAndNoneInTheFirstSeconds()
+	{
+		Login("anna");
+		MessageNotifications notifications = Add<MessageNotifications>("Notifications");
+		Notification online = Popup<Notification>("Online");
+		starLeagues stars;
+		FriendRequestNotification request = FriendRequestPopup(out stars);
+		Set(notifications, "_friendOnlineNotification", online);
+		Set(notifications, "_friendRequestNotification", request);
+		EngineHost.Step();
+		Smartfox.ReceiveFriendRequest(Met("Bram"));
+		MultiplayerManager.Messages.AcceptMessage(MultiplayerManager.Messages.MessageList[0].messageId);
+		EngineHost.Run(0.6f);
+		Assert.Equal(0, X(request));
+
+		EngineHost.Run(5f);
+		Smartfox.ReceiveFriendRequest(Met("Hugo"));
+		Smartfox.SetBuddyOnline("Bram", true);
+		Smartfox.SetBuddyOnline("Bram", true);
+		EngineHost.Run(0.6f);
+		Assert.Equal(300, X(request));
+		Assert.Equal("Hugo", request.GetComponentInChildren<Text>().text);
+		Assert.Equal(0, X(online));
+
+		EngineHost.Run(4f);
+		Assert.Equal(300, X(online));
+		Assert.Equal("Bram", online.GetComponentInChildren<Text>().text);
+		EngineHost.Run(4f);
+		Assert.Equal(0, X(online));
+	}
 }
