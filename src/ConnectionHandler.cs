@@ -1,9 +1,10 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the web calls in flight; a call still unanswered when the app comes back from a pause
-/// counts as a lost connection.
+/// Keeps the web calls in flight; a call still unanswered, with its request alive, when the app
+/// comes back from a pause counts as a lost connection.
 /// </summary>
 public class ConnectionHandler : Singleton<ConnectionHandler>
 {
@@ -29,6 +30,7 @@ public class ConnectionHandler : Singleton<ConnectionHandler>
 
 	private void Activated(int inactiveDuration)
 	{
+		_callsInFlight.RemoveAll(method => !Array.Exists(FindObjectsOfType<Request>(), request => request.method == method));
 		if (_callsInFlight.Count > 0 && OnConnectionLostAfterPause != null)
 		{
 			OnConnectionLostAfterPause();

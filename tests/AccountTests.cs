@@ -210,6 +210,11 @@ public class AccountTests : GameTest
 
 		Assert.False(loaded);
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType<Request>());
+		bool lost = false;
+		MultiplayerManager.Connection.OnConnectionLostAfterPause += () => lost = true;
+		EngineHost.Focus(false);
+		EngineHost.Focus(true);
+		Assert.False(lost);
 	}
 
 	[Fact]
