@@ -10,6 +10,7 @@ public class ResourcePool : Singleton<ResourcePool>
 	private Dictionary<GameObject, string> _paths = new Dictionary<GameObject, string>();
 	private List<GameObject> _despawned = new List<GameObject>();
 	private Dictionary<string, Sprite> _graveyardLibrary = new Dictionary<string, Sprite>();
+	private string _graveyardFolder;
 
 	public GameObject Spawn(string path)
 	{
@@ -35,18 +36,28 @@ public class ResourcePool : Singleton<ResourcePool>
 
 	public void LoadGraveyardLibrary()
 	{
-		string folder = "Graveyard/" + MultiplayerManager.Profiles.UserProfileData.unitStyleId + "/";
+		_graveyardFolder = GraveyardFolder();
 		_graveyardLibrary.Clear();
 		for (int rank = 0; rank <= 11; rank++)
 		{
-			_graveyardLibrary["red_" + rank] = Resources.Load<Sprite>(folder + "red_" + rank);
-			_graveyardLibrary["blue_" + rank] = Resources.Load<Sprite>(folder + "blue_" + rank);
+			_graveyardLibrary["red_" + rank] = Resources.Load<Sprite>(_graveyardFolder + "red_" + rank);
+			_graveyardLibrary["blue_" + rank] = Resources.Load<Sprite>(_graveyardFolder + "blue_" + rank);
 		}
+	}
+
+	// The same style folder as StrategoUtil.GetUnit: 229 in a tutorial with no profile.
+	private static string GraveyardFolder()
+	{
+		if (GameModel.Instance.IsTutorial && MultiplayerManager.Profiles.UserProfileData == null)
+		{
+			return "Graveyard/229/";
+		}
+		return "Graveyard/" + MultiplayerManager.Profiles.UserProfileData.unitStyleId + "/";
 	}
 
 	public Sprite GetGraveyardSprite(string name)
 	{
-		if (_graveyardLibrary.Count == 0)
+		if (_graveyardFolder != GraveyardFolder())
 		{
 			LoadGraveyardLibrary();
 		}

@@ -126,9 +126,13 @@ public class BattleTests : GameTest
 		prefab.overlay = Add<Image>("overlay", prefab.gameObject);
 		prefab.amountText = Label("amount", prefab.gameObject);
 		EngineHost.RegisterPrefab("Menus/GraveyardItem", prefab.gameObject);
-		Login("anna");
 		GraveyardSide side = Add<GraveyardSide>("Graveyard");
 		side.leftSide = true;
+		GameModel.Instance.IsTutorial = true;
+		side.Init(Units(3), Units(5));
+		Assert.Equal("graveyardItem_3 0,0 1 Graveyard/229/red_3 Items/2/overlay_default", Items(side));
+		side.RemoveAllGraveyardItems();
+		Login("anna");
 		side.useDefaultOverlay = false;
 		side.Init(Units(3, 10, 11, 3, 0), Units(5));
 		side.AddUnitAmount(1, 10, 2);
