@@ -93,6 +93,12 @@ public class SmartfoxComponent : Singleton<SmartfoxComponent>
 		}
 	}
 
+	// Host side: the server matches the player with opponent in a battle room.
+	public void StartBattle(ProfileData opponent)
+	{
+		_opponent = opponent;
+	}
+
 	// Host side: the server ends a battle against opponent, with the player's new stats.
 	public void EndBattle(ProfileData opponent, ProfileData playerStats, string reason, int playerWinId)
 	{

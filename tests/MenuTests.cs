@@ -127,11 +127,12 @@ public class MenuTests : GameTest
 		Assert.Equal(-100, loader.icon.transform.eulerAngles.z, 2);
 
 		Login("anna");
+		MultiplayerManager.Smartfox.StartBattle(new ProfileData(MultiplayerManager.Profiles.UserProfileData) { displayName = "Iris" });
 		loader.Show(StartBattleLoader.Fase.opponentFound);
 		float stopped = loader.icon.transform.eulerAngles.z;
 		EngineHost.Run(0.5f);
 		Assert.Equal("Opponent found", loader.title.text);
-		Assert.Matches(@"^You will battle ''\. The battle starts in (3\d|40) seconds\.$", loader.subOpponentFound.text);
+		Assert.Matches(@"^You will battle 'Iris'\. The battle starts in (3\d|40) seconds\.$", loader.subOpponentFound.text);
 		Assert.False(loader.subSearchingOpponent.gameObject.activeSelf);
 		Assert.False(loader.abortButton.gameObject.activeSelf);
 		Assert.False(loader.removeAdsButton.gameObject.activeSelf);
