@@ -558,7 +558,8 @@ public class ItemHandler : Singleton<ItemHandler>
 			}
 
 			// boughtItem is null for ids that GetItem does not find, including coin packs.
-			SortList(boughtItem.itemType);
+			if(boughtItem != null)
+				SortList(boughtItem.itemType);
 
 			if(OnItemBought != null)
 			{

@@ -58,16 +58,18 @@ public class ShopTests : GameTest
 		List<int> bought = new List<int>();
 		Item tooDear = null;
 		Shop.OnBattleCoinsUpdated += c => coins.Add(c);
-		Shop.OnItemBought += i => bought.Add(i.itemId);
+		Shop.OnItemBought += i => bought.Add(i == null ? 0 : i.itemId);
 		Shop.OnNotEnoughCoins += i => tooDear = i;
 		Assert.True(GameModel.Instance.AllowedToShowAds);
 
 		Buy(90);
 		Buy(20);
 		Buy(231);
+		MultiplayerManager.Service.OnItemBought(new JSONObject("{\"UserItemList\":[{\"UserItemId\":101},{\"UserItemId\":4}]}"));
 
 		Assert.Equal(new[] { 300, 200 }, coins);
-		Assert.Equal(new[] { 90, 20 }, bought);
+		Assert.Equal(new[] { 90, 20, 0, 4 }, bought);
+		Assert.True(Shop.GetItem(4).owned);
 		Assert.Equal(231, tooDear.itemId);
 		Assert.True(Shop.GetItem(90).owned);
 		Assert.False(Shop.GetItem(20).owned);
