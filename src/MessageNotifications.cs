@@ -99,8 +99,8 @@ public class MessageNotifications : MonoBehaviour {
 
 			_notificationQueue.RemoveAt(0);
 			
-			// Any other message type is taken off the queue but never shown, and since nothing
-			// closes it, _activeMessage stays set and no later pop-up is shown.
+			// Any other message type is taken off the queue and not shown, and the next one is
+			// handled at once.
 			switch (_activeMessage.type)
 			{
 				case "friendRequest":
@@ -108,6 +108,9 @@ public class MessageNotifications : MonoBehaviour {
 					break;
 				case "friendOnline":
 					_friendOnlineNotification.Show(_activeMessage);
+					break;
+				default:
+					NotificationClosed();
 					break;
 			}
 		}

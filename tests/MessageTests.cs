@@ -197,6 +197,7 @@ public class MessageTests : GameTest
 		Assert.Equal(0, X(request));
 
 		EngineHost.Run(5f);
+		MultiplayerManager.Messages.AddMessage(new MessageObj { type = "message", sender = Met("Eve") });
 		Smartfox.ReceiveFriendRequest(Met("Hugo"));
 		Smartfox.SetBuddyOnline("Bram", true);
 		Smartfox.SetBuddyOnline("Bram", true);
