@@ -35,7 +35,7 @@ public class Leagues : Singleton<Leagues>
 				_leagueListByEloRating.Add((int)ListRanks[i]["StartRange"].n - 1);
 				leagueID = ((int)ListRanks[i]["LeagueID"].n);
 			}
-			else if (i == ListRanks.Count - 1)
+			if (i == ListRanks.Count - 1)
 			{
 				_leagueListByEloRating.Add((int)ListRanks[i]["EndRange"].n);
 			}
