@@ -51,9 +51,7 @@ public class Request : MonoBehaviour
 			{
 				Dictionary<string,string> headers = new Dictionary<string,string>();
 				headers["Content-Type"] = "application/json";
-				// The body is encoded as ASCII, so any non-ASCII characters in the JSON are not
-				// sent as written.
-				var bytes = System.Text.Encoding.ASCII.GetBytes(jsonObject.ToString());
+				var bytes = System.Text.Encoding.UTF8.GetBytes(jsonObject.ToString());
 				www = new WWW(url,bytes,headers);
 			}
 			else

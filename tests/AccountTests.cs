@@ -45,15 +45,15 @@ public class AccountTests : GameTest
 		Service.OnEmailAvailable += emails.Add;
 		Service.OnDisplayNameAvailable += names.Add;
 
-		Service.Register("Zoe", "zoe@example.com", "zoe-pass", 2);
+		Service.Register("Zoë", "zoe@example.com", "zoe-pass", 2);
 		EngineHost.Run(0.2f);
 		Service.IsEmailAvailable("zoe@example.com");
 		Service.IsEmailAvailable("yves@example.com");
-		Service.IsDisplayNameAvailable("Zoe");
+		Service.IsDisplayNameAvailable("Zoë");
 		Service.IsDisplayNameAvailable("Yves");
 		EngineHost.Run(0.2f);
 
-		Assert.Equal("Zoe", user["DisplayName"].str);
+		Assert.Equal("Zoë", user["DisplayName"].str);
 		Assert.Equal(new[] { false, true }, emails);
 		Assert.Equal(new[] { false, true }, names);
 	}
