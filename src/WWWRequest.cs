@@ -33,6 +33,7 @@ public class WWWRequest : MonoBehaviour {
 			Debug.Log("Network Error");
 			status = Status.ERROR;
 			if (OnComplete != null) OnComplete(this);
+			if (autoDestroy) Destroy(gameObject);
 			yield break;
 		}
 

@@ -247,6 +247,7 @@ public class AccountTests : GameTest
 
 		Assert.Equal(new[] { WWWRequest.Status.ERROR, WWWRequest.Status.ERROR }, statuses);
 		Assert.Null(www);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<WWWRequest>());
 	}
 
 	[Fact]
