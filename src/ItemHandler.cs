@@ -153,10 +153,10 @@ public class ItemHandler : Singleton<ItemHandler>
 			List<JSONObject> rewardResults = result["BattleCoinsRewardResults"].list;
 			for (int i=0; i<rewardResults.Count; i++)
 			{
-				JSONObject myObj = rewardResults[i];
+				JSONObject rewardResult = rewardResults[i];
 				// Holds how many times each reward can still be claimed. GiveBattleCoinsReward
 				// decrements these values.
-				_battleCoinsRewardResults.Add(myObj["Key"].str, (int)myObj["Value"].n);
+				_battleCoinsRewardResults.Add(rewardResult["Key"].str, (int)rewardResult["Value"].n);
 			}
 		}
 
@@ -354,8 +354,7 @@ public class ItemHandler : Singleton<ItemHandler>
 		for (int i=0; i<_unitItems.Count; i++)
 		{
 			if(_unitItems[i].isDefault)
-				return _unitItems[i].itemId
-					;
+				return _unitItems[i].itemId;
 		}
 		// 229 is returned when no unit item is marked as the default.
 		return 229;
