@@ -183,11 +183,11 @@ public class Services : Singleton<Services> {
     }
 
     // Validates if a display name is already in use
-    public void IsDisplayNameAvailable(string diplayName) {
+    public void IsDisplayNameAvailable(string displayName) {
 
         // Set up the send object
         JSONObject jsonObject     = new JSONObject();
-        jsonObject.AddField("displayName", diplayName);
+        jsonObject.AddField("displayName", displayName);
 
         // Do the call
         CallService("IsDisplayNameAvailable", jsonObject, false);
@@ -301,11 +301,11 @@ public class Services : Singleton<Services> {
 
     // Send email for resetting password
     // httpService: SendResetPasswordEmail
-    public void SendResetPasswordEmail(string emailAdress) {
+    public void SendResetPasswordEmail(string emailAddress) {
 
         // Set up the send object
         JSONObject jsonObject     = new JSONObject();
-        jsonObject.AddField("emailAddress", emailAdress);
+        jsonObject.AddField("emailAddress", emailAddress);
         jsonObject.AddField("languageId", 1);
         
         // Do the call
@@ -732,7 +732,7 @@ public class Services : Singleton<Services> {
     /// Transport failure for any method: balances CallSend, then reports code 2000 with the method
     /// name.
     /// </summary>
-    private void OnReqestError(Request request) { 
+    private void OnRequestError(Request request) { 
 
         MultiplayerManager.Connection.CallReceived(request.method);
 
@@ -749,7 +749,7 @@ public class Services : Singleton<Services> {
 
         Request request           = Request.Make(method, jsonObject, postRequest);
         request.OnComplete       += OnRequestComplete;
-        request.OnError          += OnReqestError;
+        request.OnError          += OnRequestError;
     }
 
     /// <summary>
