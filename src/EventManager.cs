@@ -7,8 +7,8 @@ using UnityEngine;
 /// </summary>
 public class EventManager : MonoBehaviour
 {
-	public MyDelegate OnEventAdded;
-	public delegate void MyDelegate(string eventName, int totalAmount);
+	public EventAddedDelegate OnEventAdded;
+	public delegate void EventAddedDelegate(string eventName, int totalAmount);
 	
 	static private bool created = false;
 	static EventManager m_Singleton	= null;
@@ -134,18 +134,18 @@ public class EventManager : MonoBehaviour
 	{
 		// create new dictiionary
 		eventDict = new Dictionary<string, int>();
-		Dictionary<string, string> testDict = jsonObject.ToDictionary();
+		Dictionary<string, string> savedEvents = jsonObject.ToDictionary();
 		
-		if(testDict == null)
+		if(savedEvents == null)
 		{
 			return;
 		}
 		//loop over the dictionary and add all events again.
-		foreach (KeyValuePair<string, string> entry in testDict)
+		foreach (KeyValuePair<string, string> entry in savedEvents)
 		{
 			// int.Parse throws on a value that is not a whole number, which stops the load part
 			// way.
-			eventDict[entry.Key] = int.Parse(testDict[entry.Key]);
+			eventDict[entry.Key] = int.Parse(entry.Value);
 		}
 		
 	}
