@@ -56,7 +56,7 @@ public class MessageNotifications : MonoBehaviour {
 
 			// One queued online pop-up per display name; a message with the same sender name stops
 			// a second one being queued.
-			if(!CheckCueContainsMessage(messageObj))
+			if(!CheckQueueContainsMessage(messageObj))
 			{
 				_notificationQueue.Add(messageObj);
 			}
@@ -67,12 +67,12 @@ public class MessageNotifications : MonoBehaviour {
 		}
 	}
 
-	private bool CheckCueContainsMessage(MessageObj _messageObj)
+	private bool CheckQueueContainsMessage(MessageObj _messageObj)
 	{
-		foreach(MessageObj currMessagObj in _notificationQueue)
+		foreach(MessageObj queuedMessageObj in _notificationQueue)
 		{
-			Debug.Log("MessageNotifications; CheckCueContainsMessage; currMessagObj.sender.displayName = " + currMessagObj.sender.displayName + ", _messageObj.sender.displayName = " + _messageObj.sender.displayName);
-			if(currMessagObj.sender.displayName == _messageObj.sender.displayName)
+			Debug.Log("MessageNotifications; CheckQueueContainsMessage; queuedMessageObj.sender.displayName = " + queuedMessageObj.sender.displayName + ", _messageObj.sender.displayName = " + _messageObj.sender.displayName);
+			if(queuedMessageObj.sender.displayName == _messageObj.sender.displayName)
 			{
 				return true;
 			}

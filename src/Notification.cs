@@ -15,7 +15,7 @@ public class Notification : MonoBehaviour {
 	[SerializeField]
 	private Text _title;
 
-	private RectTransform _rectTranform;
+	private RectTransform _rectTransform;
 	private Vector2 _pos;
 
 	private bool _tweeningIn;
@@ -69,14 +69,14 @@ public class Notification : MonoBehaviour {
 		}
 		_tweeningIn = true;
 		
-		_rectTranform = GetComponent<RectTransform>();
-		_pos = _rectTranform.anchoredPosition;
+		_rectTransform = GetComponent<RectTransform>();
+		_pos = _rectTransform.anchoredPosition;
 		
 		Hashtable aParams = new Hashtable();
 
 		aParams.Add("from", _pos.x);
 		// Slides anchoredPosition.x from its current value out to the panel's own width.
-		aParams.Add("to", _rectTranform.rect.width);
+		aParams.Add("to", _rectTransform.rect.width);
 		aParams.Add("time", 0.5f);
 		aParams.Add("onupdate", "UpdateTween");
 		aParams.Add("easetype", "easeOutCubic");
@@ -109,8 +109,8 @@ public class Notification : MonoBehaviour {
 		}
 		_tweeningOut = true;
 		
-		_rectTranform = GetComponent<RectTransform>();
-		_pos = _rectTranform.anchoredPosition;
+		_rectTransform = GetComponent<RectTransform>();
+		_pos = _rectTransform.anchoredPosition;
 
 		// Already at or left of zero counts as hidden; returns without a tween, so OnClosed is not
 		// raised on this path.
@@ -147,6 +147,6 @@ public class Notification : MonoBehaviour {
 	private void UpdateTween(float x)
 	{
 		_pos.x = x;
-		_rectTranform.anchoredPosition = _pos;
+		_rectTransform.anchoredPosition = _pos;
 	}
 }

@@ -119,46 +119,46 @@ public class PurchaseSuccesMenu : MenuBase {
 	{
 		Debug.Log("PurchaseSuccesMenu; SetText; item.itemType = " + item.itemType + ", item.amount = " + item.amount);
 
-		string itemDescribtion = string.Empty;
+		string itemDescription = string.Empty;
 
 		switch (item.itemType)
 		{
 			case ItemType.BOARD_SETUP_SLOTS:
 				// The shared text fills [amount] and [itemType]; avatars, styles and battlefields
 				// use the word for "this" in place of a number.
-				itemDescribtion = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
-				itemDescribtion = itemDescribtion.Replace("[amount]", item.amount.ToString());
-				itemDescribtion = itemDescribtion.Replace("[itemType]", LanguageManager.Instance.GetText("NEW_SETUP_SLOTS"));
+				itemDescription = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
+				itemDescription = itemDescription.Replace("[amount]", item.amount.ToString());
+				itemDescription = itemDescription.Replace("[itemType]", LanguageManager.Instance.GetText("NEW_SETUP_SLOTS"));
 				break;
 			case ItemType.AVATAR:
-				itemDescribtion = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
-				itemDescribtion = itemDescribtion.Replace("[amount]", LanguageManager.Instance.GetText("THIS"));
-				itemDescribtion = itemDescribtion.Replace("[itemType]", LanguageManager.Instance.GetText("AVATAR"));
+				itemDescription = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
+				itemDescription = itemDescription.Replace("[amount]", LanguageManager.Instance.GetText("THIS"));
+				itemDescription = itemDescription.Replace("[itemType]", LanguageManager.Instance.GetText("AVATAR"));
 				break;
 			case ItemType.BATTLE_COINS:
-				itemDescribtion = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
-				itemDescribtion = itemDescribtion.Replace("[amount]", item.amount.ToString());
-				itemDescribtion = itemDescribtion.Replace("[itemType]", LanguageManager.Instance.GetText("BATTLECOINS"));
+				itemDescription = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
+				itemDescription = itemDescription.Replace("[amount]", item.amount.ToString());
+				itemDescription = itemDescription.Replace("[itemType]", LanguageManager.Instance.GetText("BATTLECOINS"));
 				break;
 			case ItemType.REMOVE_ADS:
-				itemDescribtion = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_ADDS_TEXT");
+				itemDescription = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_ADDS_TEXT");
 				// The ad removal text has one [timeAmount] slot.
-				itemDescribtion = itemDescribtion.Replace("[timeAmount]", item.amount.ToString());
+				itemDescription = itemDescription.Replace("[timeAmount]", item.amount.ToString());
 				break;
 			case ItemType.UNITS:
-				itemDescribtion = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
-				itemDescribtion = itemDescribtion.Replace("[amount]", LanguageManager.Instance.GetText("THIS"));
-				itemDescribtion = itemDescribtion.Replace("[itemType]", LanguageManager.Instance.GetText("UNIT_STYLE_LC"));
+				itemDescription = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
+				itemDescription = itemDescription.Replace("[amount]", LanguageManager.Instance.GetText("THIS"));
+				itemDescription = itemDescription.Replace("[itemType]", LanguageManager.Instance.GetText("UNIT_STYLE_LC"));
 				break;
 			case ItemType.BACKGROUNDS:
-				itemDescribtion = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
-				itemDescribtion = itemDescribtion.Replace("[amount]", LanguageManager.Instance.GetText("THIS"));
-				itemDescribtion = itemDescribtion.Replace("[itemType]", LanguageManager.Instance.GetText("BATTLEFIELD"));
+				itemDescription = LanguageManager.Instance.GetText("PURCHASE_SUCCESSFULL_TEXT");
+				itemDescription = itemDescription.Replace("[amount]", LanguageManager.Instance.GetText("THIS"));
+				itemDescription = itemDescription.Replace("[itemType]", LanguageManager.Instance.GetText("BATTLEFIELD"));
 				break;
 			default:
 				Debug.LogError("PurchaseSuccesMenu; no description found for itemType: " + item.itemType);
 			break;
 		}
-		itemDescriptionText.ShowText(itemDescribtion);
+		itemDescriptionText.ShowText(itemDescription);
 	}
 }
