@@ -33,7 +33,7 @@ public class Leagues : Singleton<Leagues>
 			if(ListRanks[i]["LeagueID"].n > leagueID)
 			{
 				_leagueListByEloRating.Add((int)ListRanks[i]["StartRange"].n - 1);
-				leagueID = ((int)ListRanks[i]["LeagueID"].n);
+				leagueID = (int)ListRanks[i]["LeagueID"].n;
 			}
 			if (i == ListRanks.Count - 1)
 			{
@@ -109,8 +109,7 @@ public class Leagues : Singleton<Leagues>
 		List<ProfileData> profiles = new List<ProfileData>();
 		for (int i=0; i<userList.Count; i++)
 		{
-			ProfileData temp = new ProfileData(userList[i]);
-			profiles.Add(temp);
+			profiles.Add(new ProfileData(userList[i]));
 		}
 
 		if(OnPageLoaded != null)

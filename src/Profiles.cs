@@ -268,7 +268,7 @@ public class Profiles : Singleton<Profiles>
 			case "lastTimeShown": saveData[4] = value.ToString(); break;
 		}
 
-        saveString = saveData[0].ToString() + "|" + saveData[1].ToString() + "|" + saveData[2].ToString() + "|" + saveData[3].ToString() + "|" + saveData[4].ToString();
+        saveString = saveData[0] + "|" + saveData[1] + "|" + saveData[2] + "|" + saveData[3] + "|" + saveData[4];
         PlayerPrefs.SetString(FREE_BATTLECOINS_MENU, saveString);
 	}
 
@@ -449,7 +449,7 @@ public class Profiles : Singleton<Profiles>
         if (_buddies == null || _buddies.Count == 0) return null;
         for (int i = 0; i < _buddies.Count; i++)
         {
-            if ((playerId == _buddies[i].playerId))
+            if (playerId == _buddies[i].playerId)
             {
                 return _buddies[i];
             }
