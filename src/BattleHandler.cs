@@ -8,7 +8,7 @@ public class BattleHandler : Singleton<BattleHandler>
 	{
 		get
 		{
-			ProfileData opponent = MultiplayerManager.Smartfox.GetOponnentProfileData();
+			ProfileData opponent = MultiplayerManager.Smartfox.GetOpponentProfileData();
 			return opponent == null ? string.Empty : opponent.displayName;
 		}
 	}

@@ -17,7 +17,7 @@ public class ProfileData
 	public int wins;
 	public int losses;
 	public int ties;
-	public float winLossRation;
+	public float winLossRatio;
 	public int totalMatches;
 	public bool isOnline;
 	public bool isMutualFriend;
@@ -37,7 +37,7 @@ public class ProfileData
 		wins = (int)user["Wins"].n;
 		losses = (int)user["Losses"].n;
 		ties = (int)user["Ties"].n;
-		winLossRation = (float)user["WinLossRatio"].n;
+		winLossRatio = (float)user["WinLossRatio"].n;
 		totalMatches = (int)user["TotalMatches"].n;
 		isOnline = user["IsOnline"].b;
 		unixLastOnlineDate = (long)user["LastOnlineDate"].n;
@@ -57,7 +57,7 @@ public class ProfileData
 		wins = profile.wins;
 		losses = profile.losses;
 		ties = profile.ties;
-		winLossRation = profile.winLossRation;
+		winLossRatio = profile.winLossRatio;
 		totalMatches = profile.totalMatches;
 		isOnline = profile.isOnline;
 		isMutualFriend = profile.isMutualFriend;

@@ -364,7 +364,7 @@ public class Profiles : Singleton<Profiles>
 
     public ProfileData OpponentProfileData
     {
-        get { return MultiplayerManager.Smartfox.GetOponnentProfileData(); }
+        get { return MultiplayerManager.Smartfox.GetOpponentProfileData(); }
     }
 
     /// <summary>
@@ -382,7 +382,7 @@ public class Profiles : Singleton<Profiles>
         UserProfileData.wins = updateProfile.wins;
         UserProfileData.losses = updateProfile.losses;
         UserProfileData.ties = updateProfile.ties;
-        UserProfileData.winLossRation = updateProfile.winLossRation;
+        UserProfileData.winLossRatio = updateProfile.winLossRatio;
         UserProfileData.totalMatches = updateProfile.totalMatches;
     }
 

@@ -35,7 +35,7 @@ public class SmartfoxComponent : Singleton<SmartfoxComponent>
 		return _player;
 	}
 
-	public ProfileData GetOponnentProfileData()
+	public ProfileData GetOpponentProfileData()
 	{
 		return _opponent;
 	}

@@ -83,7 +83,7 @@ public class ProfileTests : GameTest
 	{
 		Login("anna");
 		Assert.Equal(new[] { "Eve", "Bram", "Hugo", "Kim" }, Profiles.RecentlyMetList.Select(p => p.displayName));
-		ProfileData stats = new ProfileData(Profiles.UserProfileData) { rating = 870, wins = 41, losses = 23, ties = 4, winLossRation = 1.78f, totalMatches = 68, avatarId = 1 };
+		ProfileData stats = new ProfileData(Profiles.UserProfileData) { rating = 870, wins = 41, losses = 23, ties = 4, winLossRatio = 1.78f, totalMatches = 68, avatarId = 1 };
 
 		MultiplayerManager.Smartfox.EndBattle(Met("Kim"), stats, "flagCaptured", 1);
 		Profiles.UpdateUserBattleData();
@@ -91,7 +91,7 @@ public class ProfileTests : GameTest
 
 		Assert.Equal(new[] { "Kim", "Eve", "Bram", "Hugo", "Kim" }, Profiles.RecentlyMetList.Select(p => p.displayName));
 		UserProfileData user = Profiles.UserProfileData;
-		Assert.Equal(new object[] { 870, 41, 23, 4, 1.78f, 68, 3 }, new object[] { user.rating, user.wins, user.losses, user.ties, user.winLossRation, user.totalMatches, user.avatarId });
+		Assert.Equal(new object[] { 870, 41, 23, 4, 1.78f, 68, 3 }, new object[] { user.rating, user.wins, user.losses, user.ties, user.winLossRatio, user.totalMatches, user.avatarId });
 		Assert.Contains("SmartfoxComponent; SetState; state = InLobby", Log.ToString());
 	}
 
